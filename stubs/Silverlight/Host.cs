@@ -8,21 +8,15 @@ public static class Host
     public static void Run(Application app, Size size)
     {
         Handle(app.RaiseStartup);
-        if (app.RootVisual is FrameworkElement root)
+        if (app.RootVisual is UserControl root)
         {
             Handle(root.RaiseLoaded);
-            Resize(size);
+            Handle(() =>
+            {
+                root.RaiseSizeChanged(size);
+                ((FrameworkElement)root.Content).RaiseSizeChanged(size);
+            });
         }
-    }
-
-    public static void Resize(Size size)
-    {
-        var root = (UserControl)Application.Current.RootVisual;
-        Handle(() =>
-        {
-            root.RaiseSizeChanged(size);
-            ((FrameworkElement)root.Content).RaiseSizeChanged(size);
-        });
     }
 
     public static void Click(UIElement element) => Handle(element.RaiseMouseLeftButtonDown);

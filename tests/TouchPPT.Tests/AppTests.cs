@@ -4,8 +4,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interactivity;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using MultiTouch.Behaviors.Silverlight4;
 using MultiTouch.Behaviors.Silverlight4.TouchPPT;
 using Xunit;
 
@@ -68,11 +70,12 @@ public class AppTests
     {
         double x0 = X("image0"), angle = Transform("image0").Rotation;
         var children = Find<Canvas>("LayoutRoot").Children;
+        Interaction.GetBehaviors(Find<Image>("image1")).Add(new MultiTouchBehavior());
         Fingers(TouchAction.Down, (1, 100, 100), (3, 500, 500));
         Fingers(TouchAction.Move, (1, 130, 60), (3, 500, 500));
         Fingers(TouchAction.Down, (2, 230, 60));
         Fingers(TouchAction.Move, (2, 130, 170));
-        Assert.Equal((x0 - 20, angle + 90, 1.65, 9), (X("image0"), Transform("image0").Rotation, Transform("image0").ScaleX, children.Count));
+        Assert.Equal((x0 - 20, angle + 90, 1.65, 9, 1.0), (X("image0"), Transform("image0").Rotation, Transform("image0").ScaleX, children.Count, Transform("image1").ScaleX));
         Fingers(TouchAction.Move, (2, 130, 500));
         Fingers(TouchAction.Up, (1, 0, 0), (2, 0, 0), (3, 0, 0));
         Assert.Equal((2, 6, false), (Transform("image0").ScaleX, children.Count, Ring("image0") == 1));
@@ -83,7 +86,6 @@ public class AppTests
     [Fact]
     public void CatalogueBringsTheChosenElementToTheTopAndWidensIt()
     {
-        listBox1.SelectedIndex = 3;
         listBox1.SelectedIndex = 3;
         listBox1.SelectedIndex = 0;
         Assert.Equal((1, 440.0, 2), (Canvas.GetZIndex(media3), media3.Width, Canvas.GetZIndex(Find<Image>("image0"))));

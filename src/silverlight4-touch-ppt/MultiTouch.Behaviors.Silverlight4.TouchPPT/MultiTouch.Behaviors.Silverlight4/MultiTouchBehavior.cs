@@ -21,7 +21,7 @@ public class MultiTouchBehavior : Behavior<FrameworkElement>
 
     // Percent.
     public double MinimumScale { get; set; }
-    public double MaximumScale { get; set; }
+    public double MaximumScale { get; set; } = double.PositiveInfinity;
     public bool AreFingersVisible { get; set; }
 
     protected override void OnAttached()
