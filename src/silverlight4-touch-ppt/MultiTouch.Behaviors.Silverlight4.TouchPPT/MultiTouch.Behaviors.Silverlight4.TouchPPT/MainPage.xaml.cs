@@ -276,10 +276,10 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
                 reader.MoveToContent();
                 while (reader.ReadToFollowing("string"))
                 {
-                    string victim = reader.ReadInnerXml();
-                    if (victim.Length > 0)
+                    string entry = reader.ReadInnerXml();
+                    if (entry.Length > 0)
                     {
-                        _catalogue.Add(victim);
+                        _catalogue.Add(entry);
                     }
                 }
             }
@@ -289,10 +289,10 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
                 reader.MoveToContent();
                 while (reader.ReadToFollowing("string"))
                 {
-                    string victim = reader.ReadInnerXml();
-                    if (victim.Length > 0)
+                    string entry = reader.ReadInnerXml();
+                    if (entry.Length > 0)
                     {
-                        _mediaList.Add(victim);
+                        _mediaList.Add(entry);
                     }
                 }
             }
@@ -302,10 +302,10 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
                 reader.MoveToContent();
                 while (reader.ReadToFollowing("string"))
                 {
-                    string victim = reader.ReadInnerXml();
-                    if (victim.Length > 0)
+                    string entry = reader.ReadInnerXml();
+                    if (entry.Length > 0)
                     {
-                        var imageUriList = StringParser.ParseStringIntoList(victim);
+                        var imageUriList = StringParser.ParseStringIntoList(entry);
 
                         if (imageUriList != null && imageUriList.Count > 0)
                         {
