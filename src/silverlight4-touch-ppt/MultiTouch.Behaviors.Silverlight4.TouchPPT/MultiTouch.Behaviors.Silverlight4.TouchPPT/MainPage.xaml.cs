@@ -179,8 +179,8 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
 
         private void FrameworkElement_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            FrameworkElement val = (FrameworkElement)sender;
-            tag = int.Parse(val.Tag.ToString());
+            FrameworkElement element = (FrameworkElement)sender;
+            tag = int.Parse(element.Tag.ToString());
             if (tag >= 0 && tag < listBox1.Items.Count)
             {
                 listBox1.SelectedIndex = tag;
@@ -196,7 +196,7 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
                 }
             }
 
-            label2.Content = val.Tag;
+            label2.Content = element.Tag;
 
             foreach (MediaElement m in mediaList)
             {
@@ -213,18 +213,18 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
 
         private void MediaElement_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            MediaElement val = (MediaElement)sender;
-            if (val.IsMuted)
+            MediaElement media = (MediaElement)sender;
+            if (media.IsMuted)
             {
-                val.IsMuted = false;
+                media.IsMuted = false;
             }
 
-            if (val.Position == val.NaturalDuration)
+            if (media.Position == media.NaturalDuration)
             {
-                val.Stop();
+                media.Stop();
             }
 
-            val.Play();
+            media.Play();
         }
 
         private void Create_And_Run_Animation(object sender, EventArgs e, FrameworkElement element, double increment = 240)
