@@ -204,7 +204,7 @@ namespace MultiTouch.Behaviors.Silverlight4.TouchPPT
                 {
                     m.IsMuted = true;
                 }
-                if (checkBox1.IsChecked.GetValueOrDefault() == true)
+                if (checkBox1.IsChecked == true)
                 {
                     m.Pause();
                 }
